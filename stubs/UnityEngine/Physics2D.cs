@@ -70,16 +70,19 @@ namespace UnityEngine
                     // Pushed out along the axis of least overlap; friction while on top.
                     Vector2 d = p - solid.transform.position;
                     Vector2 gap = Gaps(p, body.size, solid.transform.position, solid.size);
-                    if (gap.x < 0 && gap.y < 0 && gap.x > gap.y)
+                    if (gap.x < 0 && gap.y < 0)
                     {
-                        p.x -= Math.Sign(d.x) * gap.x;
-                        v.x = 0;
-                    }
-                    else if (gap.x < 0 && gap.y < 0)
-                    {
-                        p.y -= Math.Sign(d.y) * gap.y;
-                        v.y = 0;
-                        gap.y = 0;
+                        if (gap.x > gap.y)
+                        {
+                            p.x -= Math.Sign(d.x) * gap.x;
+                            v.x = 0;
+                        }
+                        else
+                        {
+                            p.y -= Math.Sign(d.y) * gap.y;
+                            v.y = 0;
+                            gap.y = 0;
+                        }
                     }
                     if (gap.x < 0 && d.y > 0 && Math.Abs(gap.y) <= ContactDistance)
                     {
