@@ -20,7 +20,7 @@ public class Swing : MonoBehaviour
     }
 	void OnCollisionEnter2D(Collision2D collision)
 	{
-        scale = collision.transform.localScale;
+        if (collision.transform.tag == "Player") scale = collision.transform.localScale;
         PlayerController player = collision.gameObject.GetComponent<PlayerController>();
         bool isNormal = player != null && player.bottleState == PlayerController.BottleState.Normal;
         // The player's bottom edge, using half its localScale, must be above the platform's pivot.
@@ -36,7 +36,7 @@ public class Swing : MonoBehaviour
 
     void OnCollisionExit2D(Collision2D collision)
     {
-        if(isPlayer)
+        if(collision.transform.tag == "Player")
         {
             collision.transform.SetParent(null);
             // The scale saved on entry is restored after unparenting.

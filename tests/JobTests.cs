@@ -204,7 +204,17 @@ public class JobTests
         Play("50");
         Assert.NotEqual(x, bottle.transform.position.x);
         Assert.Equal(0, rb.velocity.x);
+
+        // Another body touches the platform from below and leaves while the bottle rides.
+        GameObject ball = new GameObject("Ball");
+        ball.AddComponent<Collider2D>();
+        ball.AddComponent<Rigidbody2D>().gravityScale = 0;
+        ball.transform.position = (Vector2)platform.position - new Vector2(0, 0.5f);
+        Play("1");
+        ball.transform.position = new Vector2(20, 20);
+        Play("1");
         Play("20 Jump Horizontal");
         Assert.Null(bottle.transform.parent);
+        Assert.Equal(new Vector3(0.5f, 1, 1), bottle.transform.localScale);
     }
 }
