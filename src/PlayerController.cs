@@ -149,8 +149,7 @@ public class PlayerController : MonoBehaviour {
     }
     private void Update()
     {
-		AnimatorClipInfo[] animatorinfo;
-		animatorinfo = this.gameObject.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0);
+		AnimatorClipInfo[] animatorinfo = this.gameObject.GetComponent<Animator>().GetCurrentAnimatorClipInfo(0);
 
         if(animatorinfo.Length != 0)
         {
@@ -158,7 +157,7 @@ public class PlayerController : MonoBehaviour {
             // plays. Without this, the tail of the Rotate clip would switch rotation back on.
             if (!isExitingRotate)
             {
-                if ((animatorinfo[0].clip).name.Equals("Rotate"))
+                if (animatorinfo[0].clip.name.Equals("Rotate"))
                 {
                     isRotating = true;
                 }
@@ -167,7 +166,7 @@ public class PlayerController : MonoBehaviour {
                     isRotating = false;
                 }
             }
-            if ((animatorinfo[0].clip).name.Equals("Idle"))
+            if (animatorinfo[0].clip.name.Equals("Idle"))
             {
                 this.isExitingRotate = false;
             }
@@ -257,9 +256,7 @@ public class PlayerController : MonoBehaviour {
     }
     private void LateUpdate()
     {
-        Vector3 playerPos = rb.position; 
-        Vector3 playerVel = rb.velocity; 
-        Debug.DrawRay(playerPos, playerVel, Color.green);
+        Debug.DrawRay(rb.position, rb.velocity, Color.green);
     }
     //handles rotate
     public void Rotate()

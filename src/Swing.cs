@@ -13,7 +13,7 @@ public class Swing : MonoBehaviour
 
         // The parent swings between plus and minus maxRotation degrees. speed is in radians of
         // phase per second.
-        this.transform.parent.rotation = Quaternion.Euler(0, 0, maxRotation * Mathf.Sin((Time.time) * speed));
+        this.transform.parent.rotation = Quaternion.Euler(0, 0, maxRotation * Mathf.Sin(Time.time * speed));
 
         // Counter-rotating the child keeps the platform level while its parent swings.
         this.transform.localRotation = Quaternion.AngleAxis(-this.transform.parent.rotation.eulerAngles.z, Vector3.forward);
