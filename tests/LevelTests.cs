@@ -6,13 +6,13 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test builds the example's level and plays lines of input through its frames.
-public class JobTests
+public class LevelTests
 {
     readonly GameObject bottle;
     readonly PlayerController player;
     readonly Rigidbody2D rb;
 
-    public JobTests()
+    public LevelTests()
     {
         Program.Build();
         bottle = GameObject.Find("Bottle");
